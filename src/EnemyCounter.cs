@@ -1,0 +1,60 @@
+using UnityEngine;
+
+public class EnemyCounter : MonoBehaviour
+{
+    public static int enemiesAlive;
+
+    void Start()
+    {
+        ResetCount();
+    }
+
+    public static void EnemySpawned()
+    {
+        enemiesAlive++;
+    }
+
+    public static void EnemyDefeated()
+    {
+        // Each defeat schedules its own check five seconds later, so a wave ends only once the
+        // count has stayed at zero until the last check runs.
+        enemiesAlive--;
+        // Call CheckWaveEnd after 5 seconds delay if needed
+        DelayManager.StartDelayedAction(5f, () =>
+        {
+            CheckWaveEnd();
+        });
+    }
+
+    public static bool AreAllEnemiesDefeated()
+    {
+        // <= 0 keeps the wave able to end even if extra decrements push the count below zero.
+        return enemiesAlive <= 0;
+    }
+    public static void ResetCount()
+    {
+        enemiesAlive = 0;
+    }
+    public static void IncreaseCount()
+    {
+        enemiesAlive++;
+    }
+
+    public static void DecreaseCount()
+    {
+        enemiesAlive--;
+        // Call CheckWaveEnd after 5 seconds delay if needed
+        DelayManager.StartDelayedAction(5f, () =>
+        {
+            CheckWaveEnd();
+        });
+    }
+
+    private static void CheckWaveEnd()
+    {
+        if (AreAllEnemiesDefeated())
+        {
+            WaveHandler.EndCurrentWave();
+        }
+    }
+}
