@@ -173,8 +173,10 @@ public class EnemyObject : MonoBehaviour
         // after it still runs.
         if (health <= 0)
         {
-            // tween must be non-null here, unlike the end-of-path branch, which checks for null.
-            tween.Complete();
+            if (tween != null)
+            {
+                tween.Complete();
+            }
             EnemyCounter.DecreaseCount();
             EnemyHandler.ActiveEnemies.Remove(this);
             Destroy(gameObject);

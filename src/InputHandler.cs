@@ -151,7 +151,7 @@ public class InputHandler : MonoBehaviour
         // CancelHeldSelection is not.
         if (Input.GetKeyDown(KeyCode.Q))
         {
-            if (objectsAtMousePosition != null && objectsAtMousePosition.tileType == MapTileData.TileType.PATH)
+            if (objectsAtMousePosition != null && objectsAtMousePosition.tileType == MapTileData.TileType.EMPTY)
             {
                 objectsAtMousePosition.spriteReference.sprite = unselectedTile;
             }
@@ -168,7 +168,7 @@ public class InputHandler : MonoBehaviour
         }
     }
     /// <summary>
-    /// Snaps the cursor to the tile grid and, while a unit is held, moves the PATH highlight to the
+    /// Snaps the cursor to the tile grid and, while a unit is held, moves the EMPTY highlight to the
     /// tile under it. Example: x 1.3 gives round(2.6)/2 = 1.5.
     /// </summary>
     Vector3 FoundMousePosition()
@@ -198,14 +198,14 @@ public class InputHandler : MonoBehaviour
             // Unhighlight the previous tile if it's different from the current one
             if (objectsAtMousePosition != currentTile)
             {
-                // Only PATH tiles get the highlight sprite, so only they are set back.
-                if (objectsAtMousePosition != null && objectsAtMousePosition.tileType == MapTileData.TileType.PATH)
+                // Only EMPTY tiles get the highlight sprite, so only they are set back.
+                if (objectsAtMousePosition != null && objectsAtMousePosition.tileType == MapTileData.TileType.EMPTY)
                     objectsAtMousePosition.spriteReference.sprite = unselectedTile;
             }
 
             objectsAtMousePosition = currentTile;
             // Highlight the new tile
-            if (objectsAtMousePosition != null && objectsAtMousePosition.tileType == MapTileData.TileType.PATH)
+            if (objectsAtMousePosition != null && objectsAtMousePosition.tileType == MapTileData.TileType.EMPTY)
                 objectsAtMousePosition.spriteReference.sprite = selectedTile;
         }
 
@@ -264,7 +264,7 @@ public class InputHandler : MonoBehaviour
     /// </summary>
     void PlaceUnitOnTile(MapTileData targetTile)
     {
-        if (UnitHandler.CurrentUnitHeld != null && targetTile.tileType == MapTileData.TileType.PATH)
+        if (UnitHandler.CurrentUnitHeld != null && targetTile.tileType == MapTileData.TileType.EMPTY)
         {
             // Get the unit cost from the UnitObject
             UnitData unitData = UnitHandler.CurrentUnitHeld.unitData;
@@ -479,8 +479,8 @@ public class InputHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Index 0, 1 and 2 map to damage, range and fire rate. Order is check cost, take money, apply,
-    /// then raise the level, so a failed check changes nothing.
+    /// Index 0, 1 and 2 map to damage, range and fire rate. Order is check cost, take money, then
+    /// apply, which raises the level, so a failed check changes nothing.
     /// </summary>
     private void UpgradeUnit(int upgradeIndex, System.Action<UnitProperties> applyUpgrade)
     {
@@ -517,22 +517,8 @@ public class InputHandler : MonoBehaviour
                     // Remove the upgrade cost from the player's money
                     CurrencyHandler.RemoveMoney(upgradeCost);
 
-                    // Apply the upgrade
+                    // Apply the upgrade, which also raises its level
                     applyUpgrade(selectedUnit.unitProperties);
-
-                    // Increment the upgrade level
-                    switch (upgradeIndex)
-                    {
-                        case 0:
-                            selectedUnit.unitProperties.unit.upgradeOneLevel++;
-                            break;
-                        case 1:
-                            selectedUnit.unitProperties.unit.upgradeTwoLevel++;
-                            break;
-                        case 2:
-                            selectedUnit.unitProperties.unit.upgradeThreeLevel++;
-                            break;
-                    }
 
                     // Update the upgrade buttons
                     UpdateUpgradeButtons();

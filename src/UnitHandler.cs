@@ -91,7 +91,7 @@ public class UnitHandler : MonoBehaviour
     public static void PlaceUnit(MapTileData targetTile)
     {
 
-        if (CurrentUnitHeld != null && targetTile.tileType == MapTileData.TileType.empty) // Ensure the tile is empty
+        if (CurrentUnitHeld != null && targetTile.tileType == MapTileData.TileType.EMPTY) // Ensure the tile is empty
         {
 
             InputHandler.instance.ClearHighlightedTiles();
@@ -105,8 +105,7 @@ public class UnitHandler : MonoBehaviour
 
             UnitmakeTower.unitData = CurrentUnitHeld.unitData;
 
-            // The tile records the prefab reference, not the clone UnitmakeTower.
-            targetTile.PlaceUnit(CurrentUnitHeld);
+            targetTile.PlaceUnit(UnitmakeTower);
             InputHandler.instance.HighlightTilesInRange(UnitmakeTower);
 
             // Clearing only after a successful placement means a click on a non-empty tile keeps

@@ -90,7 +90,7 @@ public class UnitObject : MonoBehaviour
         foreach (var tile in unitsInRange)
         {
 
-            if (tile.tileType == MapTileData.TileType.empty)
+            if (tile.tileType == MapTileData.TileType.EMPTY)
             {
                 tile.spriteReference.sprite = InputHandler.instance.unselectedTile;
             }

@@ -44,8 +44,10 @@ public static class WaveHandler
 
             // The spawn object is hidden for the whole wave and shown again by EndCurrentWave.
             SetActiveByTag(false);
-            // The coroutine runs on MapHandler because a static class cannot run coroutines.
-            MapHandler.Instance.StartCoroutine(HandleWaveSequence());
+            // The coroutines run on InputHandler because a static class cannot run coroutines, and
+            // MapHandler's rebuilds stop every coroutine running on MapHandler.
+            InputHandler.instance.StartCoroutine(HandleWaveSequence());
+            InputHandler.instance.StartCoroutine(WaveGeneration.GenerateWave(CurrentWave));
         }
     }
 
