@@ -134,8 +134,9 @@ public class MapHandler : MonoBehaviour
         inputHandler.ClearHighlightedTiles();
         
         // The old portal at (foundX, 0) was lifted by pathOffset; this lowers it back so the next
-        // portal starts from grid height.
+        // portal starts from grid height, and clears its portal id so enemies spawn at the new one.
         mapTileData[foundX, 0].spriteReference.sprite = emptyPath;
+        mapTileData[foundX, 0].tileId = 0;
         float prevPathY = mapTileData[foundX, 0].gameObject.transform.position.y;
         float newPathY = prevPathY - pathOffset;
         mapTileData[foundX, 0].gameObject.transform.position = new Vector3(mapTileData[foundX, 0].gameObject.transform.position.x, newPathY);

@@ -199,5 +199,7 @@ public class WaveTests
         }
         s.StartWave();
         Assert.Equal("21", Text("Wave"));
+        MapTileData portal = Enumerable.Range(0, 10).Select(x => Tile(x, 0)).Single(t => t.spriteReference.sprite.name == "portal");
+        Assert.True(Vector2.Distance(portal.transform.position, EnemyHandler.ActiveEnemies[0].transform.position) < 0.1f);
     });
 }
