@@ -131,7 +131,6 @@ namespace UnityEngine
         readonly Dictionary<int, Vector3> positions = new Dictionary<int, Vector3>();
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions.TryGetValue(index, out Vector3 p) ? p : new Vector3();
     }
 
     public sealed class Light : Behaviour { }

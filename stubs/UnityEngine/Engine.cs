@@ -269,7 +269,7 @@ namespace UnityEngine
         static void StepCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray())
-                if (!c.done && CanResume(c) && !c.done)
+                if (!c.done && CanResume(c))
                     Advance(c);
             coroutines.RemoveAll(c => c.done);
         }
