@@ -17,7 +17,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Invocation> invocations = new List<Invocation>();
-        static readonly List<(Object target, double at)> doomed = new List<(Object, double)>();
+        static readonly List<(GameObject target, double at)> doomed = new List<(GameObject, double)>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static List<GameObject> loadedObjects;
@@ -308,7 +308,7 @@ namespace UnityEngine
 
         // ---- destruction and scenes ----
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(GameObject obj, float delay)
         {
             if (!(obj is null))
                 doomed.Add((obj, time + delay));
@@ -316,7 +316,7 @@ namespace UnityEngine
 
         static void DestroyDue()
         {
-            foreach ((Object target, double at) in doomed.ToArray())
+            foreach ((GameObject target, double at) in doomed.ToArray())
             {
                 if (time + 1e-6 < at)
                     continue;
@@ -325,29 +325,10 @@ namespace UnityEngine
             }
         }
 
-        static void DestroyNow(Object obj)
+        static void DestroyNow(GameObject go)
         {
-            if (obj.destroyed)
+            if (go.destroyed)
                 return;
-            if (obj is Component c && !(c is Transform))
-            {
-                if (c is MonoBehaviour b && b.awoken)
-                {
-                    if (b.enabled && b.gameObject.activeInHierarchy)
-                        Send(b, "OnDisable");
-                    Send(b, "OnDestroy");
-                    StopCoroutines(b);
-                }
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
-                return;
-            }
-            GameObject go = obj is Transform t ? t.gameObject : obj as GameObject;
-            if (go == null)
-            {
-                obj.destroyed = true;
-                return;
-            }
             DestroyTree(go, go.activeInHierarchy);
             go.transform.parent?.children.Remove(go.transform);
         }

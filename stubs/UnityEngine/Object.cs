@@ -36,7 +36,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Cloner.Clone(original, parent, position, rotation);
 
         /// <summary>Takes effect at the end of the frame, or t seconds later.</summary>
-        public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
+        public static void Destroy(GameObject obj, float t = 0f) => Engine.Destroy(obj, t);
 
         public static void DontDestroyOnLoad(Object target)
         {
