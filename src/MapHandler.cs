@@ -491,7 +491,7 @@ public class MapHandler : MonoBehaviour
     private int pathCounter = 0;
     private int foundX;
     
-    public void DecreaseMapSizesByOne()
+    public Coroutine DecreaseMapSizesByOne()
     {
         StopAllCoroutines();
         
@@ -499,7 +499,7 @@ public class MapHandler : MonoBehaviour
         if (mapWidth <= 10 || mapHeight <= 10)
         {
             Debug.Log("Map size cannot be reduced further. Width or Height is already 10 or less.");
-            return;
+            return null;
         }
 
         if (mapWidth > 1 && mapHeight > 1)
@@ -507,12 +507,14 @@ public class MapHandler : MonoBehaviour
             mapWidth -= 1;
             mapHeight -= 1;
 
-            StartCoroutine(RegenerateMapWithNewSize());
+            // Returned so the wave sequence can wait for the whole rebuild.
+            return StartCoroutine(RegenerateMapWithNewSize());
         }
         else
         {
             Debug.LogWarning("Map dimensions are too small to decrease further.");
         }
+        return null;
     } 
     
     /// <summary>

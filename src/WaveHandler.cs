@@ -71,7 +71,7 @@ public static class WaveHandler
             }
             else
             {
-                MapHandler.Instance.DecreaseMapSizesByOne();
+                yield return MapHandler.Instance.DecreaseMapSizesByOne();
             }
            
             isRegenerating = false;
@@ -95,8 +95,8 @@ public static class WaveHandler
     public static void EndCurrentWave()
     {
         // Both this coroutine and EnemyCounter call this method; the isWaveOngoing guard makes the
-        // second call do nothing.
-        if (isWaveOngoing && EnemyCounter.AreAllEnemiesDefeated())
+        // second call do nothing, and a map rebuild keeps the wave going until it is done.
+        if (isWaveOngoing && !isRegenerating && EnemyCounter.AreAllEnemiesDefeated())
         {
             isWaveOngoing = false;
             Debug.Log("Wave " + CurrentWave + " has ended.");

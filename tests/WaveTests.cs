@@ -173,10 +173,9 @@ public class WaveTests
     });
 
     [Fact]
-    public void Every_tenth_wave_shrinks_then_rebuilds_the_map_and_sells_the_units_back() => Play(s =>
+    public void Every_tenth_wave_waits_for_its_last_enemy_then_shrinks_or_rebuilds_the_map_and_sells_the_units_back() => Play(s =>
     {
         s.StartGame();
-        OneToughEnemyAWave(1f);
         CurrencyHandler.AddMoney(1000);
         foreach (int wave in new[] { 10, 20 })
         {
@@ -189,17 +188,30 @@ public class WaveTests
             int built = s.MapsBuilt;
             float money = CurrencyHandler.CurrentMoney;
             s.StartWave();
-            float rewards = s.WaitForClearField(10, kill: true).Sum(e => e.enemyType.currencyValue);
-            Assert.True(s.WaitFor(() => s.MapsBuilt > built, 15));
-            Assert.Equal(money + rewards + 80f + 50f, CurrencyHandler.CurrentMoney);
+            var killed = new List<EnemyObject>();
+            Assert.True(s.WaitFor(() =>
+            {
+                Assert.True(unit != null);
+                foreach (EnemyObject enemy in EnemyHandler.ActiveEnemies.ToArray())
+                {
+                    killed.Add(enemy);
+                    enemy.TakeDamage(1e6f);
+                }
+                return EnemyHandler.enemyToSpawn <= 0 && EnemyHandler.ActiveEnemies.Count == 0;
+            }, 30));
+            Assert.True(killed.Count > 1);
+            Assert.True(s.WaitFor(() => !WaveHandler.isWaveOngoing, 15));
+            Assert.Equal(money + killed.Sum(e => e.enemyType.currencyValue) + 80f + 50f, CurrencyHandler.CurrentMoney);
             Assert.True(unit == null);
             Assert.Equal((10, 10), (MapHandler.mapTileData.GetLength(0), MapHandler.mapTileData.GetLength(1)));
             Assert.Equal(wave == 20, tile != null && tile.objectInSpace == null);
+            s.StartWave();
+            Assert.Equal($"{wave + 1}", Text("Wave"));
+            MapTileData portal = Enumerable.Range(0, 10).Select(x => Tile(x, 0)).Single(t => t.tileId == 4);
+            Assert.True(Vector2.Distance(portal.transform.position, EnemyHandler.ActiveEnemies[0].transform.position) < 0.1f);
+            Assert.True(s.WaitFor(() => s.MapsBuilt > built, 5));
+            s.WaitForClearField(30, kill: true);
             Assert.True(s.WaitFor(() => !WaveHandler.isWaveOngoing, 10));
         }
-        s.StartWave();
-        Assert.Equal("21", Text("Wave"));
-        MapTileData portal = Enumerable.Range(0, 10).Select(x => Tile(x, 0)).Single(t => t.spriteReference.sprite.name == "portal");
-        Assert.True(Vector2.Distance(portal.transform.position, EnemyHandler.ActiveEnemies[0].transform.position) < 0.1f);
     });
 }
