@@ -118,12 +118,14 @@ public class Session
         return true;
     }
 
-    /// <summary>Waits until the wave has spawned all its enemies and none is left; returns every enemy seen.</summary>
-    public HashSet<EnemyObject> WaitForClearField(float seconds, bool kill = false)
+    /// <summary>Waits until the wave has spawned all its enemies and none is left, running the check before
+    /// each step; returns every enemy seen.</summary>
+    public HashSet<EnemyObject> WaitForClearField(float seconds, bool kill = false, Action check = null)
     {
         var seen = new HashSet<EnemyObject>();
         Assert.True(WaitFor(() =>
         {
+            check?.Invoke();
             seen.UnionWith(EnemyHandler.ActiveEnemies);
             if (kill)
                 EnemyHandler.ActiveEnemies.ToList().ForEach(e => e.TakeDamage(1e6f));

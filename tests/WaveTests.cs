@@ -188,17 +188,7 @@ public class WaveTests
             int built = s.MapsBuilt;
             float money = CurrencyHandler.CurrentMoney;
             s.StartWave();
-            var killed = new List<EnemyObject>();
-            Assert.True(s.WaitFor(() =>
-            {
-                Assert.True(unit != null);
-                foreach (EnemyObject enemy in EnemyHandler.ActiveEnemies.ToArray())
-                {
-                    killed.Add(enemy);
-                    enemy.TakeDamage(1e6f);
-                }
-                return EnemyHandler.enemyToSpawn <= 0 && EnemyHandler.ActiveEnemies.Count == 0;
-            }, 30));
+            HashSet<EnemyObject> killed = s.WaitForClearField(30, kill: true, check: () => Assert.True(unit != null));
             Assert.True(killed.Count > 1);
             Assert.True(s.WaitFor(() => !WaveHandler.isWaveOngoing, 15));
             Assert.Equal(money + killed.Sum(e => e.enemyType.currencyValue) + 80f + 50f, CurrencyHandler.CurrentMoney);
