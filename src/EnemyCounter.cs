@@ -28,8 +28,7 @@ public class EnemyCounter : MonoBehaviour
 
     public static bool AreAllEnemiesDefeated()
     {
-        // <= 0 keeps the wave able to end even if extra decrements push the count below zero. The
-        // spawn budget must be spent too, so a field cleared between two spawns does not count.
+        // The spawn budget must be spent too, so a field cleared between two spawns does not count.
         return enemiesAlive <= 0 && EnemyHandler.enemyToSpawn <= 0;
     }
     public static void ResetCount()

@@ -170,15 +170,15 @@ public class EnemyObject : MonoBehaviour
 
         // Death runs the same bookkeeping as reaching the path end: counter, list and destroy. The
         // reward is paid afterward, and Destroy is deferred to the end of the frame, so the code
-        // after it still runs.
-        if (health <= 0)
+        // after it still runs. It runs only while the enemy is still listed, so further hits in
+        // that frame neither count it off nor pay for it again.
+        if (health <= 0 && EnemyHandler.ActiveEnemies.Remove(this))
         {
             if (tween != null)
             {
                 tween.Complete();
             }
             EnemyCounter.DecreaseCount();
-            EnemyHandler.ActiveEnemies.Remove(this);
             Destroy(gameObject);
             Die();
             CurrencyHandler.AddMoney(enemyType.currencyValue);

@@ -70,10 +70,19 @@ public class WaveTests
     {
         s.StartGame();
         OneToughEnemyAWave(1f);
+        EnemyKinds().ForEach(kind => kind.enemyCost = 2.5f);
         int cleared = 0;
         WaveGeneration.waveClear += () => cleared++;
         s.StartWave();
-        s.Do("wait 1");
+        Assert.True(s.WaitFor(() => EnemyHandler.enemyToSpawn <= 0, 3));
+        EnemyObject first = EnemyHandler.ActiveEnemies[0];
+        EnemyHandler.ActiveEnemies[1].speed = 0f;
+        float money = CurrencyHandler.CurrentMoney;
+        first.TakeDamage(1e6f);
+        first.TakeDamage(1e6f);
+        Assert.Equal(money + first.enemyType.currencyValue, CurrencyHandler.CurrentMoney);
+        Assert.Equal(1, EnemyCounter.enemiesAlive);
+        Assert.DoesNotContain("has ended", s.Do("wait 6"));
         Assert.Equal(0, cleared);
         s.WaitForClearField(1, kill: true);
         s.Do("wait 0.1");
