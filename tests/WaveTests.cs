@@ -36,15 +36,7 @@ public class WaveTests
         {
             var spawned = new List<(EnemyProperties kind, float health, float speed, float damage)>();
             s.StartWave();
-            do
-            {
-                s.Do("wait 0.1");
-                foreach (EnemyObject enemy in EnemyHandler.ActiveEnemies.ToArray())
-                {
-                    spawned.Add((enemy.enemyType, enemy.health, enemy.speed, enemy.damage));
-                    enemy.TakeDamage(1e6f);
-                }
-            } while (EnemyHandler.enemyToSpawn > 0);
+            s.WaitForClearField(30, kill: true, check: () => spawned.AddRange(EnemyHandler.ActiveEnemies.Select(e => (e.enemyType, e.health, e.speed, e.damage))));
 
             float cost = EnemyKinds().First(k => k.enemyProperties == spawned[0].kind).enemyCost;
             Assert.InRange(spawned.Count * cost, 5 * wave, 5 * wave + cost - 1);

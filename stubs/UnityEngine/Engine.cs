@@ -100,9 +100,11 @@ namespace UnityEngine
         // ---- messages ----
 
         /// <summary>Calls the parameterless method of that name, at any visibility, also in a base class.</summary>
-        internal static void Send(object target, string message)
+        internal static void Send(object target, string message) => Call(target, FindMethod(target.GetType(), message));
+
+        /// <summary>Calls the method, if any, logging what it throws.</summary>
+        static void Call(object target, MethodInfo method)
         {
-            MethodInfo method = FindMethod(target.GetType(), message);
             if (method == null)
                 return;
             try
@@ -295,14 +297,7 @@ namespace UnityEngine
                 if (time + 1e-6 < i.next || i.owner.destroyed)
                     continue;
                 i.next += i.rate;
-                try
-                {
-                    i.method.Invoke(i.owner, null);
-                }
-                catch (TargetInvocationException e)
-                {
-                    Debug.LogException(e.InnerException);
-                }
+                Call(i.owner, i.method);
             }
         }
 
