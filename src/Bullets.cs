@@ -36,7 +36,8 @@ public class Bullets : MonoBehaviour
         Vector2 dir = (target.position - transform.position).normalized;
         float distThisFrame = speed * Time.deltaTime;
         transform.Translate(dir * distThisFrame, Space.World);
-        transform.LookAt(target);
+        // Turns about z only, as UnitTurrent aims it, so the flat sprite keeps facing the camera.
+        transform.rotation = Quaternion.LookRotation(Vector3.forward, dir);
 
         // Hits when the remaining distance fits within one frame's step, so fast bullets do not
         // overshoot and circle.

@@ -78,9 +78,11 @@ public class EnemyHandler : MonoBehaviour
     private void ResetEnemies()
     {
         StopAllCoroutines();
-        // Resets the shared spawn count, but previousEnemySpawnCount and multiplier keep their
-        // values.
+        // The budget, the stat multiplier and the spawn interval go back to their starting values.
         enemyToSpawn = 1;
+        previousEnemySpawnCount = 0;
+        multiplier = 0;
+        waitTime = 1f;
     }
 
     /// <summary>

@@ -79,8 +79,7 @@ public class EnemyObject : MonoBehaviour
     /// </summary>
     private void UpdatePosition()
     {
-        // A paused game freezes movement, since MoveTowards here does not use the scaled
-        // deltaTime.
+        // A paused game freezes movement and skips the path-end check.
         if (Time.timeScale == 0.0f)
         {
             return;
@@ -94,9 +93,7 @@ public class EnemyObject : MonoBehaviour
 
         if (transform.position != targetPosition)
         {
-            // Steps use fixedDeltaTime even though this runs in Update, so movement speed per
-            // second depends on frame rate.
-            transform.position = Vector3.MoveTowards(transform.position, targetPosition, speed * Time.fixedDeltaTime);
+            transform.position = Vector3.MoveTowards(transform.position, targetPosition, speed * Time.deltaTime);
         }
         else if (curNum < PathHandler.PathCoordinates.Count)
         {

@@ -111,6 +111,7 @@ public class InputHandler : MonoBehaviour
                 // Clicking a placed unit drops any unit held for placement, so the next empty
                 // click does not place it.
                 UnitHandler.CurrentlyHeldUnit = null;
+                UnitHandler.CurrentUnitHeld = null;
                 selectedUnit = null;
                 UnitObject clickedUnit = objectAtMousePosition.GetComponent<UnitObject>();
                 HandleUnitClick(clickedUnit);

@@ -85,7 +85,7 @@ public class MapHandler : MonoBehaviour
                 g.transform.SetParent(gameObject.transform);
                
                 // creates border
-                if (x == mapTileData.GetLength(0) - 1 || y == 0 || y == mapTileData.GetLength(1) - 1)
+                if (x == 0 || x == mapTileData.GetLength(0) - 1 || y == 0 || y == mapTileData.GetLength(1) - 1)
                 {
                     generatedYShift += 0.1f;
                     
@@ -132,6 +132,13 @@ public class MapHandler : MonoBehaviour
         }
         
         inputHandler.ClearHighlightedTiles();
+        
+        // Every tile leaves the hash before any moves, since GeneratePath adds them all again at
+        // their new positions.
+        foreach (MapTileData data in mapTileData)
+        {
+            SpatialHashing.RemoveObject(data.gameObject);
+        }
         
         // The old portal at (foundX, 0) was lifted by pathOffset; this lowers it back so the next
         // portal starts from grid height, and clears its portal id so enemies spawn at the new one.
@@ -493,8 +500,6 @@ public class MapHandler : MonoBehaviour
     
     public Coroutine DecreaseMapSizesByOne()
     {
-        StopAllCoroutines();
-        
         // 10 is the smallest size allowed; below that the call only logs.
         if (mapWidth <= 10 || mapHeight <= 10)
         {
@@ -504,6 +509,8 @@ public class MapHandler : MonoBehaviour
 
         if (mapWidth > 1 && mapHeight > 1)
         {
+            StopAllCoroutines();
+            
             mapWidth -= 1;
             mapHeight -= 1;
 
@@ -537,7 +544,7 @@ public class MapHandler : MonoBehaviour
         
         foreach (MapTileData data in mapTileData)
         {
-            // Removal must precede Destroy, since the cell is found from the tile's live position.
+            // Removal must precede Destroy, since it reads the tile's component.
             SpatialHashing.RemoveObject(data.gameObject);
         }
         

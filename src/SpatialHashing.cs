@@ -95,14 +95,12 @@ public class SpatialHashing : MonoBehaviour
     }
     
     /// <summary>
-    /// Looks up by current position, so a tile that moved since it was added is not found and stays
-    /// listed.
+    /// Looks in every cell, so a tile that moved since it was added (a hovering border tile) is
+    /// still taken out.
     /// </summary>
     public static void RemoveObject(GameObject obj)
     {
-        Vector2Int cell = GetCellFromPosition(obj.transform.position);
-        
-        if (spatialHash.ContainsKey(cell))
+        foreach (Vector2Int cell in new List<Vector2Int>(spatialHash.Keys))
         {
             spatialHash[cell].Remove(obj.GetComponent<MapTileData>());
             

@@ -23,6 +23,7 @@ public class Spike : MonoBehaviour
                     chickie.TakeDamage(damage);
                     transform.GetComponentInParent<MapTileData>().SetSpike(false);
                     Destroy(gameObject);
+                    return;
                 }
             }
         }

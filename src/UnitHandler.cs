@@ -49,7 +49,8 @@ public class UnitHandler : MonoBehaviour
 
     void HeldUnit(UnitObject unit)
     {
-        if (CurrentlyHeldUnit == null)
+        // The unit already held passes too, so raising the event again for it refreshes it.
+        if (CurrentlyHeldUnit == null || CurrentlyHeldUnit == unit)
         {
             CurrentlyHeldUnit = unit;
             Debug.Log("Selected unit: " + unit.name); // Debugging log for unit selection

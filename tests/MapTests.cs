@@ -22,7 +22,7 @@ public class MapTests
         for (int x = 0; x < 11; x++)
             for (int y = 0; y < 11; y++)
             {
-                bool onPath = path.Any(p => Under(p) == map[x, y]), border = x == 10 || y == 0 || y == 10;
+                bool onPath = path.Any(p => Under(p) == map[x, y]), border = x == 0 || x == 10 || y == 0 || y == 10;
                 if (y == 10 && map[x, 9] == Under(path[path.Count - 1]))
                     Assert.NotEqual(MapTileData.TileType.EMPTY, map[x, y].tileType); // marked PATH when the path turned into it
                 else if (border)
@@ -37,10 +37,10 @@ public class MapTests
     public void Border_tiles_hover_and_inner_tiles_stay() => Play(s =>
     {
         s.StartGame();
-        Vector3 border = Tile(10, 5).transform.position, inner = Tile(0, 5).transform.position;
+        Vector3 border = Tile(10, 5).transform.position, inner = Tile(1, 5).transform.position;
         s.Do("wait 0.25");
         Assert.NotEqual(border.y, Tile(10, 5).transform.position.y);
-        Assert.Equal(inner.y, Tile(0, 5).transform.position.y);
+        Assert.Equal(inner.y, Tile(1, 5).transform.position.y);
     });
 
     [Fact]

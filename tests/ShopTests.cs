@@ -53,7 +53,7 @@ public class ShopTests
     });
 
     [Fact]
-    public void A_taken_tile_or_the_path_takes_no_unit() => Play(s =>
+    public void A_taken_tile_or_the_path_takes_no_unit_and_a_click_on_a_placed_unit_drops_the_held_one() => Play(s =>
     {
         s.StartGame();
         MapTileData tile = FreeTilesByThePath()[0];
@@ -61,6 +61,7 @@ public class ShopTests
         s.Pick(0);
         s.Click(tile, 2);
         s.ClickAt(PathHandler.PathCoordinates[2], 2);
+        s.Click(FreeTilesByThePath()[0], 2);
         Assert.Equal("$400", Text("Money"));
         Assert.Same(first, tile.objectInSpace);
         Assert.Single(GameObject.FindGameObjectsWithTag("Unit"));

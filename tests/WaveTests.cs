@@ -22,6 +22,14 @@ public class WaveTests
         Assert.Equal("Enemies", first.transform.parent.name);
         MapTileData portal = Enumerable.Range(0, 11).Select(x => Tile(x, 0)).Single(t => t.tileId == 4);
         Assert.True(Vector2.Distance(portal.transform.position, first.transform.position) < 0.1f);
+        float longest = 0f;
+        for (int frame = 0; frame < 30; frame++)
+        {
+            Vector3 was = first.transform.position;
+            s.Do("wait 0");
+            longest = Mathf.Max(longest, Vector3.Distance(was, first.transform.position));
+        }
+        Assert.Equal(first.speed * Time.deltaTime, longest, 5);
         s.Do("wait 3");
         Assert.True(first.curNum > 2);
         Assert.Equal((Vector3)PathHandler.PathCoordinates[first.curNum - 1], first.targetPosition);
@@ -116,6 +124,9 @@ public class WaveTests
             GameObject shot = Object.Instantiate(unit.GetComponent<UnitTurrent>().bulletPrefab, unit.transform.position, Quaternion.identity);
             shot.transform.SetParent(unit.transform);
             shot.GetComponent<Bullets>().Seek(enemies[0].transform);
+            s.Do("wait 0.05");
+            Quaternion turn = shot.transform.rotation;
+            Assert.True(turn.x == 0f && turn.y == 0f && turn.z != 0f);
             s.Do("wait 1");
             float[] lost = enemies.Select(e => e.enemyType.enemyHealth - e.health).ToArray();
             Assert.Equal(card == 0 ? new[] { 10f, 0f, 0f } : new[] { 10f, 10f, 0f }, lost);
@@ -201,6 +212,8 @@ public class WaveTests
             MapTileData portal = Enumerable.Range(0, 10).Select(x => Tile(x, 0)).Single(t => t.tileId == 4);
             Assert.True(Vector2.Distance(portal.transform.position, EnemyHandler.ActiveEnemies[0].transform.position) < 0.1f);
             Assert.True(s.WaitFor(() => s.MapsBuilt > built, 5));
+            List<MapTileData> listed = SpatialHashing.UnitsInRange(new Vector2(5f, 0f), 10f);
+            Assert.True(listed.Count == 100 && MapHandler.mapTileData.Cast<MapTileData>().All(listed.Contains));
             s.WaitForClearField(30, kill: true);
             Assert.True(s.WaitFor(() => !WaveHandler.isWaveOngoing, 10));
         }
