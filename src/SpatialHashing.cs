@@ -100,9 +100,10 @@ public class SpatialHashing : MonoBehaviour
     /// </summary>
     public static void RemoveObject(GameObject obj)
     {
+        MapTileData tile = obj.GetComponent<MapTileData>();
         foreach (Vector2Int cell in new List<Vector2Int>(spatialHash.Keys))
         {
-            spatialHash[cell].Remove(obj.GetComponent<MapTileData>());
+            spatialHash[cell].Remove(tile);
             
             if (spatialHash[cell].Count == 0)
             {
