@@ -94,7 +94,7 @@ public class EnemyHandler : MonoBehaviour
         difficultyModifier = Mathf.Lerp(2f, 0.5f, HealthHandler.HealthPercentage);
 
         Vector3 foundPosition = new Vector3();
-        Vector3 localPostion = new Vector3();
+        Vector3 localPosition = new Vector3();
 
         // Finds the first tile with id 4 in column 0 as the spawn point. If none exists, enemies
         // spawn at the origin.
@@ -103,8 +103,8 @@ public class EnemyHandler : MonoBehaviour
             if (MapHandler.mapTileData[i, 0].tileId == 4)
             {
                 foundPosition = MapHandler.mapTileData[i, 0].gameObject.transform.position;
-                localPostion = MapHandler.mapTileData[i, 0].gameObject.transform.localPosition;
-                string localCoords = "local" + localPostion.ToString();
+                localPosition = MapHandler.mapTileData[i, 0].gameObject.transform.localPosition;
+                string localCoords = "local" + localPosition.ToString();
                 Debug.Log(localCoords);
                 string worldCoords = "world" + foundPosition.ToString();
                 Debug.Log(worldCoords);

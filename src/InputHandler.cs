@@ -21,7 +21,7 @@ public class InputHandler : MonoBehaviour
 
 
     public Sprite unselectedTile, selectedTile;
-    MapTileData objectsAtMousePosition;
+    MapTileData tileAtMousePosition;
 
     UnitObject foundUnit;
     //double click time between to click the tile
@@ -125,7 +125,7 @@ public class InputHandler : MonoBehaviour
                 {
                     ClearHighlightedTiles();
                     //and double click it right away without clicking the shop again in 0.25 sec
-                    if ((Time.time - lastClickTime) <= doubleClickTime && lastClickedTile != null && lastClickedTile == objectsAtMousePosition)
+                    if ((Time.time - lastClickTime) <= doubleClickTime && lastClickedTile != null && lastClickedTile == tileAtMousePosition)
                     //place the unit on the tile
                         PlaceUnitOnTile(lastClickedTile); // Pass the last clicked tile
                     else
@@ -133,7 +133,7 @@ public class InputHandler : MonoBehaviour
                         // A first click, or a slow or different second click, starts a new
                         // double-click window on this tile.
                         lastClickTime = Time.time;
-                        lastClickedTile = objectsAtMousePosition;
+                        lastClickedTile = tileAtMousePosition;
                         foundUnit = null;
                     }
                 }
@@ -152,12 +152,12 @@ public class InputHandler : MonoBehaviour
         // CancelHeldSelection is not.
         if (Input.GetKeyDown(KeyCode.Q))
         {
-            if (objectsAtMousePosition != null && objectsAtMousePosition.tileType == MapTileData.TileType.EMPTY)
+            if (tileAtMousePosition != null && tileAtMousePosition.tileType == MapTileData.TileType.EMPTY)
             {
-                objectsAtMousePosition.spriteReference.sprite = unselectedTile;
+                tileAtMousePosition.spriteReference.sprite = unselectedTile;
             }
 
-            objectsAtMousePosition = null;
+            tileAtMousePosition = null;
 
             UnitHandler.CurrentUnitHeld = null;
             UnitHandler.CurrentlyHeldUnit = null;
@@ -197,17 +197,17 @@ public class InputHandler : MonoBehaviour
             MapTileData currentTile = SpatialHashing.QueryObjectWithinRange(mousePosition, 0.125f);
 
             // Unhighlight the previous tile if it's different from the current one
-            if (objectsAtMousePosition != currentTile)
+            if (tileAtMousePosition != currentTile)
             {
                 // Only EMPTY tiles get the highlight sprite, so only they are set back.
-                if (objectsAtMousePosition != null && objectsAtMousePosition.tileType == MapTileData.TileType.EMPTY)
-                    objectsAtMousePosition.spriteReference.sprite = unselectedTile;
+                if (tileAtMousePosition != null && tileAtMousePosition.tileType == MapTileData.TileType.EMPTY)
+                    tileAtMousePosition.spriteReference.sprite = unselectedTile;
             }
 
-            objectsAtMousePosition = currentTile;
+            tileAtMousePosition = currentTile;
             // Highlight the new tile
-            if (objectsAtMousePosition != null && objectsAtMousePosition.tileType == MapTileData.TileType.EMPTY)
-                objectsAtMousePosition.spriteReference.sprite = selectedTile;
+            if (tileAtMousePosition != null && tileAtMousePosition.tileType == MapTileData.TileType.EMPTY)
+                tileAtMousePosition.spriteReference.sprite = selectedTile;
         }
 
         return mousePosition;
@@ -414,10 +414,10 @@ public class InputHandler : MonoBehaviour
     {
         float range = unit.unitProperties.unit.range;
 
-        Vector2 spawnerPos = unit.transform.position;
+        Vector2 unitPosition = unit.transform.position;
 
         // Use SpatialHashing to check within range
-        tilesInRange = SpatialHashing.UnitsInRange(spawnerPos, range);
+        tilesInRange = SpatialHashing.TilesInRange(unitPosition, range);
 
         // Check if the list is not null or empty
         if (tilesInRange == null || tilesInRange.Count == 0)

@@ -72,7 +72,7 @@ public class SpatialHashing : MonoBehaviour
         return result.Count > 0 ? result[0] : null;
     }
     
-    public static List<MapTileData> UnitsInRange(Vector2 center, float range)
+    public static List<MapTileData> TilesInRange(Vector2 center, float range)
     {
         List<MapTileData> result = new List<MapTileData>();
 

@@ -17,10 +17,10 @@ public class Spike : MonoBehaviour
         {
             if (collider.CompareTag("Enemy"))
             {
-                EnemyObject chickie = collider.GetComponent<EnemyObject>();
-                if (chickie != null)
+                EnemyObject enemy = collider.GetComponent<EnemyObject>();
+                if (enemy != null)
                 {
-                    chickie.TakeDamage(damage);
+                    enemy.TakeDamage(damage);
                     transform.GetComponentInParent<MapTileData>().SetSpike(false);
                     Destroy(gameObject);
                     return;

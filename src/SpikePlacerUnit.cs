@@ -39,7 +39,7 @@ public class SpikePlacerUnit : UnitObject
         float range = GetComponent<UnitObject>().unitProperties.unit.range;
 
         // Use SpatialHashing to query nearby path tiles
-        foreach (MapTileData pathTile in SpatialHashing.UnitsInRange(placerPosition, range))
+        foreach (MapTileData pathTile in SpatialHashing.TilesInRange(placerPosition, range))
         {
             // Check if pathTile is not null and has a spike reference
             if (pathTile != null && pathTile.tileType == MapTileData.TileType.PATH 

@@ -98,16 +98,16 @@ public class UnitHandler : MonoBehaviour
             InputHandler.instance.ClearHighlightedTiles();
             // The clone is built from the held prefab, not from a placed unit, so Awake on the
             // clone rebuilds its UnitProperties from unitData.
-            UnitObject UnitmakeTower = MonoBehaviour.Instantiate(CurrentUnitHeld, targetTile.transform.position, Quaternion.identity);
+            UnitObject placedUnit = MonoBehaviour.Instantiate(CurrentUnitHeld, targetTile.transform.position, Quaternion.identity);
 
             // Parenting to the tile is what lets SellUnit find the tile later through
             // GetComponentInParent.
-            UnitmakeTower.transform.SetParent(targetTile.transform);
+            placedUnit.transform.SetParent(targetTile.transform);
 
-            UnitmakeTower.unitData = CurrentUnitHeld.unitData;
+            placedUnit.unitData = CurrentUnitHeld.unitData;
 
-            targetTile.PlaceUnit(UnitmakeTower);
-            InputHandler.instance.HighlightTilesInRange(UnitmakeTower);
+            targetTile.PlaceUnit(placedUnit);
+            InputHandler.instance.HighlightTilesInRange(placedUnit);
 
             // Clearing only after a successful placement means a click on a non-empty tile keeps
             // the unit held for another try.

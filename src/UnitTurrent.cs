@@ -4,7 +4,7 @@ using UnityEngine;
 public class UnitTurrent : MonoBehaviour
 {
     private Transform target;
-    private UnitObject units;
+    private UnitObject unit;
     private EnemyObject targetEnemy;
 
     [Header("Unity Setup Fields")]
@@ -35,7 +35,7 @@ public class UnitTurrent : MonoBehaviour
         // aiming at the last target found.
         InvokeRepeating("UpdateTarget", 0f, 0.5f);
         // Cached for Update; UpdateTarget still looks the component up on each call.
-        units = gameObject.GetComponent<UnitObject>();
+        unit = gameObject.GetComponent<UnitObject>();
     }
 
     void UpdateTarget()
@@ -49,7 +49,7 @@ public class UnitTurrent : MonoBehaviour
 
         // Distance is measured from the enemy to the nearest in-range tile, not to the turret. If
         // no tiles come back, the distance stays infinite and nothing is targeted.
-        List<MapTileData> tilesInRange = SpatialHashing.UnitsInRange(unitPosition, unitRange);
+        List<MapTileData> tilesInRange = SpatialHashing.TilesInRange(unitPosition, unitRange);
 
         foreach (GameObject enemy in enemies)
         {
@@ -128,7 +128,7 @@ public class UnitTurrent : MonoBehaviour
                 Shoot();
                 // Example: fireRate 2 fires every 0.5 s. A fireRate of 0 gives an infinite
                 // countdown, and the turret never fires again.
-                fireCountdown = 1f / units.unitProperties.unit.fireRate;
+                fireCountdown = 1f / unit.unitProperties.unit.fireRate;
             }
             // The countdown runs only while there is a target, so an idle turret fires at once
             // when a new enemy appears.
@@ -160,7 +160,7 @@ public class UnitTurrent : MonoBehaviour
     {
         // Scaling by deltaTime turns damage into damage per second. The slow is applied again
         // every frame while the beam holds.
-        targetEnemy.TakeDamage(units.unitProperties.unit.damage * Time.deltaTime);
+        targetEnemy.TakeDamage(unit.unitProperties.unit.damage * Time.deltaTime);
         targetEnemy.Slow(0.6f);
 
         if (!lineRenderer.enabled)

@@ -170,7 +170,7 @@ public class WaveTests
         s.Do("wait 0.1");
         Spike[] spikes = Object.FindObjectsOfType<Spike>();
         Assert.NotEmpty(spikes);
-        List<MapTileData> inRange = SpatialHashing.UnitsInRange(spreader.transform.position, 2f);
+        List<MapTileData> inRange = SpatialHashing.TilesInRange(spreader.transform.position, 2f);
         Assert.All(spikes, spike =>
         {
             MapTileData tile = spike.GetComponentInParent<MapTileData>();
@@ -212,7 +212,7 @@ public class WaveTests
             MapTileData portal = Enumerable.Range(0, 10).Select(x => Tile(x, 0)).Single(t => t.tileId == 4);
             Assert.True(Vector2.Distance(portal.transform.position, EnemyHandler.ActiveEnemies[0].transform.position) < 0.1f);
             Assert.True(s.WaitFor(() => s.MapsBuilt > built, 5));
-            List<MapTileData> listed = SpatialHashing.UnitsInRange(new Vector2(5f, 0f), 10f);
+            List<MapTileData> listed = SpatialHashing.TilesInRange(new Vector2(5f, 0f), 10f);
             Assert.True(listed.Count == 100 && MapHandler.mapTileData.Cast<MapTileData>().All(listed.Contains));
             s.WaitForClearField(30, kill: true);
             Assert.True(s.WaitFor(() => !WaveHandler.isWaveOngoing, 10));
