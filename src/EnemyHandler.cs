@@ -104,10 +104,8 @@ public class EnemyHandler : MonoBehaviour
             {
                 foundPosition = MapHandler.mapTileData[i, 0].gameObject.transform.position;
                 localPosition = MapHandler.mapTileData[i, 0].gameObject.transform.localPosition;
-                string localCoords = "local" + localPosition.ToString();
-                Debug.Log(localCoords);
-                string worldCoords = "world" + foundPosition.ToString();
-                Debug.Log(worldCoords);
+                Debug.Log("local" + localPosition);
+                Debug.Log("world" + foundPosition);
                 break;
             }
         }

@@ -175,18 +175,18 @@ public class InputHandler : MonoBehaviour
     Vector3 FoundMousePosition()
     {
         Vector3 mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        mousePosition.x = Mathf.Round(mousePosition.x * 2) / (float)2;
+        mousePosition.x = Mathf.Round(mousePosition.x * 2) / 2f;
 
         // After snapping x, x % 2 is 0, 0.5, 1 or 1.5; whole x uses a quarter step on y, half x a
         // half step, both shifted down 0.25.
         if (mousePosition.x % 2 == 0 || mousePosition.x % 2 == 1)//if the x position num is even or odd
         {
             // Example: y 0.6 gives round(2.4)/4 - 0.25 = 0.25.
-            mousePosition.y = Mathf.Round(mousePosition.y * 4) / (float)4 - 0.25f;
+            mousePosition.y = Mathf.Round(mousePosition.y * 4) / 4f - 0.25f;
         }
         else
         {
-            mousePosition.y = Mathf.Round(mousePosition.y * 2) / (float)2 - 0.25f;
+            mousePosition.y = Mathf.Round(mousePosition.y * 2) / 2f - 0.25f;
         }
 
         mousePosition.z = 0;

@@ -127,7 +127,7 @@ public class MapHandler : MonoBehaviour
         {
             if (data.objectInSpace != null)
             {
-                data.objectInSpace.GetComponent<UnitObject>().SellUnitToRegen();
+                data.objectInSpace.SellUnitToRegen();
             }
         }
         

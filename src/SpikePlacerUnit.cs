@@ -20,7 +20,7 @@ public class SpikePlacerUnit : UnitObject
     void Update()
     {
         // Get the fire rate from the UnitProperties script
-        checkInterval = GetComponent<UnitObject>().unitProperties.unit.fireRate;
+        checkInterval = unitProperties.unit.fireRate;
 
         // Use the fire rate to check for spikes at intervals
         if (Time.time >= nextCheckTime)
@@ -36,7 +36,7 @@ public class SpikePlacerUnit : UnitObject
     void CheckAndPlaceSpikes()
     {
         Vector2 placerPosition = this.transform.position; // Get the SpikePlacerUnit's position
-        float range = GetComponent<UnitObject>().unitProperties.unit.range;
+        float range = unitProperties.unit.range;
 
         // Use SpatialHashing to query nearby path tiles
         foreach (MapTileData pathTile in SpatialHashing.TilesInRange(placerPosition, range))
@@ -58,7 +58,7 @@ public class SpikePlacerUnit : UnitObject
         Spike spike = spikeObject.GetComponent<Spike>();
         if (spike != null)
         {
-            spike.damage = GetComponent<UnitObject>().unitProperties.unit.damage; // Set spike damage,
+            spike.damage = unitProperties.unit.damage; // Set spike damage,
         }
 
         // The tile flag blocks a second spike; Spike clears it when it fires.

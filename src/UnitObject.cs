@@ -176,28 +176,28 @@ public class UnitObject : MonoBehaviour
                 // Tracks are read by index 0..2, so a unit with fewer than three upgrades (Franny
                 // has none) throws here. The catch keeps the refunds already added and still pays
                 // the base half.
-                float[] checkIfWorks = Array.ConvertAll(unitProperties.unit.upgrades[0].levels, item => (float)item);
+                int[] levelArr = unitProperties.unit.upgrades[0].levels;
                 int levelOne = unitProperties.unit.upgradeOneLevel;
 
                 // Level 0 means never upgraded and adds nothing. The upper bound guards against a
                 // level above the price table.
-                if (levelOne > 0 && levelOne <= checkIfWorks.Length)
+                if (levelOne > 0 && levelOne <= levelArr.Length)
                 {
-                    refundAmount += (checkIfWorks[levelOne - 1] * 0.5f);
+                    refundAmount += (levelArr[levelOne - 1] * 0.5f);
                 }
-                checkIfWorks = Array.ConvertAll(unitProperties.unit.upgrades[1].levels, item => (float)item);
+                levelArr = unitProperties.unit.upgrades[1].levels;
                 int levelTwo = unitProperties.unit.upgradeTwoLevel;
 
-                if (levelTwo > 0 && levelTwo <= checkIfWorks.Length)
+                if (levelTwo > 0 && levelTwo <= levelArr.Length)
                 {
-                    refundAmount += (checkIfWorks[levelTwo - 1] * 0.5f);
+                    refundAmount += (levelArr[levelTwo - 1] * 0.5f);
                 }
-                checkIfWorks = Array.ConvertAll(unitProperties.unit.upgrades[2].levels, item => (float)item);
+                levelArr = unitProperties.unit.upgrades[2].levels;
                 int levelThree = unitProperties.unit.upgradeThreeLevel;
 
-                if (levelThree > 0 && levelThree <= checkIfWorks.Length)
+                if (levelThree > 0 && levelThree <= levelArr.Length)
                 {
-                    refundAmount += (checkIfWorks[levelThree - 1] * 0.5f);
+                    refundAmount += (levelArr[levelThree - 1] * 0.5f);
                 }
 
             }
